@@ -75,6 +75,22 @@ public class FinishLineManager : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Sent by Movement with the slot name (PlayerManager.colCurrentPlayer, e.g. "Player2") of a
+    /// player that crossed on another peer. That player goes into the list once.
+    /// </summary>
+    [RPC]
+    void UpdateList(string strPlayer)
+    {
+        foreach (GameObject goPlayer in GameObject.FindGameObjectsWithTag("Player"))
+        {
+            if (goPlayer.GetComponent<PlayerManager>().colCurrentPlayer.ToString() == strPlayer && !players.Contains(goPlayer))
+            {
+                players.Add(goPlayer);
+            }
+        }
+    }
+
     void OnSerializeNetworkView(BitStream stream, NetworkMessageInfo info)
     {
         int temp = new int();

@@ -10,7 +10,8 @@ public class FootstepRaycast : MonoBehaviour {
 	
 	void FixedUpdate () 
 	{
-		
+		// hasNotStepped inside StepCheck keeps a step from being taken twice.
+		StartCoroutine(StepCheck());
 	}
 
 	IEnumerator StepCheck()

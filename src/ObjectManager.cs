@@ -102,7 +102,8 @@ public class ObjectManager : MonoBehaviour
                     AkSoundEngine.PostEvent("PLAY_ARTIFACT_COLLECT_LARGE", this.gameObject);
 
                     // The sound event is posted before Destroy and is attached to this gameObject.
-                    Destroy(this.gameObject); //No need for multiple special artfiacts for a monolevel ;) END LEVEL!
+                    // Adds to PlayerScore, starts the boost and removes the artifact.
+                    GivePointsSpecialArtifact(m_b, m_ps); //No need for multiple special artfiacts for a monolevel ;) END LEVEL!
                 }
                 break;  
             case enumObjects.boostpad:

@@ -1,0 +1,70 @@
+// Stand-in for Unity's Input (plain): keys and axes that the host holds and sets; a key goes
+// down for one frame.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum KeyCode
+    {
+        None, Space, Return, Escape, Tab, P, N, E, W, A, S, D, Q, R, F, M,
+        UpArrow, DownArrow, LeftArrow, RightArrow, LeftShift, Mouse0, Mouse1, JoystickButton7
+    }
+
+    public static class Input
+    {
+        internal static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
+        internal static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
+        internal static readonly HashSet<KeyCode> up = new HashSet<KeyCode>();
+        internal static readonly HashSet<KeyCode> wasHeld = new HashSet<KeyCode>();
+        internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
+
+        public static bool GetKey(KeyCode key) { return held.Contains(key); }
+        public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
+        public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
+        public static bool GetMouseButtonDown(int button) { return down.Contains(button == 0 ? KeyCode.Mouse0 : KeyCode.Mouse1); }
+        public static bool GetButtonDown(string buttonName)
+        {
+            if (buttonName != "Start") throw new ArgumentException("Input Button " + buttonName + " is not setup.");
+            return down.Contains(KeyCode.JoystickButton7);
+        }
+
+        static float Pair(KeyCode minus, KeyCode plus) { return (held.Contains(plus) ? 1f : 0f) - (held.Contains(minus) ? 1f : 0f); }
+        public static float GetAxisRaw(string axisName)
+        {
+            switch (axisName)
+            {
+                case "Horizontal": return Mathf.Clamp(Pair(KeyCode.A, KeyCode.D) + Pair(KeyCode.LeftArrow, KeyCode.RightArrow), -1f, 1f);
+                case "Vertical": return Mathf.Clamp(Pair(KeyCode.S, KeyCode.W) + Pair(KeyCode.DownArrow, KeyCode.UpArrow), -1f, 1f);
+                case "Mouse X":
+                case "Mouse Y":
+                    float v;
+                    return axes.TryGetValue(axisName, out v) ? v : 0f;
+            }
+            throw new ArgumentException("Input Axis " + axisName + " is not setup.");
+        }
+        // No smoothing: the plain stand-in gives the raw value.
+        public static float GetAxis(string axisName) { return GetAxisRaw(axisName); }
+    }
+
+    public static partial class Engine
+    {
+        public static void Hold(KeyCode key) { Input.held.Add(key); }
+        public static void Release(KeyCode key) { Input.held.Remove(key); }
+        public static void SetAxis(string name, float value) { Input.axes[name] = value; }
+
+        static void InputEdges()
+        {
+            Input.down.Clear(); Input.up.Clear();
+            foreach (KeyCode k in Input.held) if (!Input.wasHeld.Contains(k)) Input.down.Add(k);
+            foreach (KeyCode k in Input.wasHeld) if (!Input.held.Contains(k)) Input.up.Add(k);
+            Input.wasHeld.Clear();
+            Input.wasHeld.UnionWith(Input.held);
+        }
+
+        static void ResetInput()
+        {
+            Input.held.Clear(); Input.down.Clear(); Input.up.Clear(); Input.wasHeld.Clear(); Input.axes.Clear();
+        }
+    }
+}
