@@ -30,7 +30,12 @@ namespace UnityEngine
             Output.WriteLine(string.Format("[{0,7:0.00}] {1}", Time.time, line));
         }
 
-        public static void RegisterLevel(string name, Action build) { levels.Add(new KeyValuePair<string, Action>(name, build)); }
+        public static void RegisterLevel(string name, Action build)
+        {
+            int index = levels.FindIndex(l => l.Key == name);
+            if (index < 0) levels.Add(new KeyValuePair<string, Action>(name, build));
+            else levels[index] = new KeyValuePair<string, Action>(name, build);
+        }
         public static void RegisterPrefab(string path, Func<GameObject> build) { prefabs[path] = build; }
         public static void SetLayerName(int layer, string name) { LayerNames[name] = layer; }
 
@@ -277,8 +282,8 @@ namespace UnityEngine
             {
                 foreach (Transform t in go.transform.SelfAndBelow().Reverse().ToList())
                 {
-                    foreach (Component c in t.gameObject.components.ToList()) DestroyNow(c);
-                    t.gameObject.destroyed = true;
+                    foreach (Component c in t.gameObject.components.Skip(1).Reverse().ToList()) DestroyNow(c);
+                    t.gameObject.destroyed = t.destroyed = true;
                     objects.Remove(t.gameObject);
                 }
                 if (go.transform.parent != null) go.transform.parent.children.Remove(go.transform);
@@ -315,12 +320,12 @@ namespace UnityEngine
             for (Type t = target.GetType(); t != null && t.Assembly != typeof(Engine).Assembly; t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.GetValue(target) != null) continue;
+                    if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute)) || !(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.GetValue(target) != null) continue;
                     Type ft = f.FieldType;
                     if (ft == typeof(string)) f.SetValue(target, "");
                     else if (ft.IsArray) f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(ft));
-                    else if (ft.IsClass && !typeof(Object).IsAssignableFrom(ft) && (ft.IsSerializable || ft == typeof(GUIStyle)) && ft.GetConstructor(Type.EmptyTypes) != null)
+                    else if (ft.IsClass && !typeof(Object).IsAssignableFrom(ft) && (ft.IsDefined(typeof(SerializableAttribute), false) || ft == typeof(GUIStyle)) && ft.GetConstructor(Type.EmptyTypes) != null)
                     {
                         object value = Activator.CreateInstance(ft);
                         f.SetValue(target, value);

@@ -108,6 +108,8 @@ namespace UnityEngine
         internal static NetworkPeerType peer;
         internal static readonly List<NetworkPlayer> remote = new List<NetworkPlayer>();
         internal static readonly HashSet<int> sendingOff = new HashSet<int>();
+        internal static readonly List<NetworkPlayer> closing = new List<NetworkPlayer>();
+        internal static bool connecting;
         internal static int maxConnections, lastPlayer, lastViewID, lastSceneID, levelPrefix;
 
         public static NetworkPeerType peerType { get { return peer; } }
@@ -157,7 +159,10 @@ namespace UnityEngine
 
         public static void CloseConnection(NetworkPlayer target, bool sendDisconnectionNotification)
         {
-            if (remote.Contains(target)) Drop(target);
+            // Closed while OnPlayerConnected is being sent: dropped once every script had it.
+            if (!remote.Contains(target)) return;
+            if (connecting) { if (!closing.Contains(target)) closing.Add(target); }
+            else Drop(target);
         }
 
         // Buffered calls are never replayed (remote players run no scripts here), so nothing is kept.
@@ -188,7 +193,7 @@ namespace UnityEngine
 
         internal static void Drop(NetworkPlayer target)
         {
-            remote.Remove(target);
+            if (!remote.Remove(target)) return;
             Engine.Broadcast("OnPlayerDisconnected", target, true);
         }
 
@@ -235,7 +240,11 @@ namespace UnityEngine
             NetworkPlayer p = new NetworkPlayer(++Network.lastPlayer);
             if (Network.remote.Count >= Network.maxConnections) return p;
             Network.remote.Add(p);
-            Broadcast("OnPlayerConnected", p, true);
+            Network.connecting = true;
+            try { Broadcast("OnPlayerConnected", p, true); }
+            finally { Network.connecting = false; }
+            foreach (NetworkPlayer q in Network.closing.ToList()) Network.Drop(q);
+            Network.closing.Clear();
             return p;
         }
 
@@ -273,6 +282,8 @@ namespace UnityEngine
             Network.peer = NetworkPeerType.Disconnected;
             Network.remote.Clear();
             Network.sendingOff.Clear();
+            Network.closing.Clear();
+            Network.connecting = false;
             Network.maxConnections = Network.lastPlayer = Network.lastViewID = Network.lastSceneID = Network.levelPrefix = 0;
             Network.isMessageQueueRunning = true;
         }
