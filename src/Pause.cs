@@ -112,7 +112,7 @@ public class Pause : MonoBehaviour {
 							
 						}
 						
-						if (GUI.Button (new Rect (10, 70, 50, 30), notSelectedBtnTexture))
+						if (GUI.Button (new Rect (10, 70, 50, 30), selectedBtnTexture))
 						{
 							
 						}
