@@ -220,8 +220,6 @@ namespace UnityEngine
             }
         }
         public Transform root { get { return m_parent == null ? this : m_parent.root; } }
-        public int childCount { get { return children.Count; } }
-        public Transform GetChild(int index) { return children[index]; }
         public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
         internal IEnumerable<Transform> SelfAndBelow()
         {

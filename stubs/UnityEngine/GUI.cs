@@ -241,11 +241,6 @@ namespace UnityEngine
         }
 
         /// The last frame's draw list, one entry a line.
-        public static string ScreenText()
-        {
-            return string.Join("\n", DrawList);
-        }
-
         static partial void BeginGUI()
         {
             GUI.BeginPass();

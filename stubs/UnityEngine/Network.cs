@@ -59,7 +59,6 @@ namespace UnityEngine
         int next;
         internal BitStream(List<object> values, bool writing) { this.values = values; isWriting = writing; }
         public bool isWriting { get; }
-        public bool isReading { get { return !isWriting; } }
         public void Serialize(ref bool value) { Pass(ref value); }
         public void Serialize(ref int value) { Pass(ref value); }
         public void Serialize(ref Vector3 value) { Pass(ref value); }

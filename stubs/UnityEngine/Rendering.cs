@@ -60,38 +60,19 @@ namespace UnityEngine
 
     public class MovieTexture : Texture
     {
-        float start, played;
+        float start;
         bool playing;
 
         /// Length in seconds (set by the builder).
         public float duration { get; set; }
 
-        public bool isPlaying
-        {
-            get { return playing && Elapsed < duration; }
-        }
-
-        float Elapsed { get { return played + (playing ? Time.time - start : 0); } }
+        public bool isPlaying { get { return playing && Time.time - start < duration; } }
 
         public void Play()
         {
             if (isPlaying) return;
-            if (Elapsed >= duration) played = 0;   // a finished movie starts again
             start = Time.time;
             playing = true;
-        }
-
-        public void Pause()
-        {
-            if (!playing) return;
-            played = Math.Min(duration, Elapsed);
-            playing = false;
-        }
-
-        public void Stop()
-        {
-            playing = false;
-            played = 0;
         }
     }
 
@@ -177,9 +158,6 @@ namespace UnityEngine
     public class LineRenderer : Renderer
     {
         Vector3[] positions = new Vector3[0];
-
-        public bool useWorldSpace = true;
-
         public void SetVertexCount(int count)
         {
             Array.Resize(ref positions, Math.Max(0, count));
@@ -194,8 +172,6 @@ namespace UnityEngine
             }
             positions[index] = position;
         }
-
-        public void SetWidth(float start, float end) { }
 
         /// The line's points (host side).
         public Vector3[] Positions { get { return (Vector3[])positions.Clone(); } }
@@ -226,14 +202,12 @@ namespace UnityEngine
     {
         public bool isPlaying { get; private set; }
         public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
     }
 
     public class Animator : Behaviour
     {
         readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
         public void SetBool(string name, bool value) { bools[name] = value; }
-        public bool GetBool(string name) { bool b; return bools.TryGetValue(name, out b) && b; }
     }
 
     public class AudioClip : Object
