@@ -13,7 +13,6 @@ namespace InControl
         bool pressedBefore;
         bool wasPressed;
 
-        public float Value { get { return value; } }
         public bool IsPressed { get { return Math.Abs(value) > PressThreshold; } }
         /// True for the one frame after the control went down.
         public bool WasPressed { get { return wasPressed; } }
@@ -67,9 +66,9 @@ namespace InControl
         public static InputDevice ActiveDevice { get; private set; } = new InputDevice("NullInputDevice");
 
         // Host side: attach a pad, which becomes the active device; set its controls with SetValue.
-        public static InputDevice AttachPad(string name = "Pad")
+        public static InputDevice AttachPad()
         {
-            var pad = new InputDevice(name);
+            var pad = new InputDevice("Pad");
             Pads.Add(pad);
             ActiveDevice = pad;
             return pad;

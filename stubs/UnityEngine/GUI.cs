@@ -23,7 +23,6 @@ namespace UnityEngine
     public class GUIStyleState
     {
         public Color textColor;
-        public Texture2D background;
     }
 
     public class GUIStyle
@@ -31,28 +30,17 @@ namespace UnityEngine
         public string name = "";
         public Font font;
         public int fontSize;
-        public bool wordWrap;
         public TextAnchor alignment = TextAnchor.UpperLeft;
         public GUIStyleState normal = new GUIStyleState();
         public GUIStyleState hover = new GUIStyleState();
         public GUIStyleState active = new GUIStyleState();
-
-        public GUIStyle() { }
-
-        public GUIStyle(GUIStyle other)
-        {
-            name = other.name; font = other.font; fontSize = other.fontSize;
-            wordWrap = other.wordWrap; alignment = other.alignment;
-            normal = other.normal; hover = other.hover; active = other.active;
-        }
     }
 
     public class GUISkin : Object
     {
         public Font font;
-        public GUIStyle label = new GUIStyle { name = "label", wordWrap = true };
+        public GUIStyle label = new GUIStyle { name = "label" };
         public GUIStyle button = new GUIStyle { name = "button", alignment = TextAnchor.MiddleCenter };
-        public GUIStyle box = new GUIStyle { name = "box", alignment = TextAnchor.UpperCenter };
     }
 
     /// One line of the screen: what was drawn, where (screen pixels, y from the top), and its
@@ -153,7 +141,6 @@ namespace UnityEngine
 
         public static void Label(Rect position, string text) { Add("Label", position, Quote(text)); }
         public static void Label(Rect position, string text, GUIStyle style) { Add("Label", position, Quote(text)); }
-        public static void Label(Rect position, Texture image) { Add("Label", position, Tex(image)); }
         public static void Box(Rect position, string text) { Add("Box", position, Quote(text)); }
         public static void DrawTexture(Rect position, Texture image) { Add("DrawTexture", position, Tex(image)); }
 
@@ -240,7 +227,6 @@ namespace UnityEngine
             return false;
         }
 
-        /// The last frame's draw list, one entry a line.
         static partial void BeginGUI()
         {
             GUI.BeginPass();

@@ -41,16 +41,7 @@ namespace UnityEngine
         public override string ToString() { return scene ? "SceneID: " + id + " Level Prefix: " + prefix : "AllocatedID: " + id; }
     }
 
-    public struct NetworkMessageInfo
-    {
-        internal NetworkMessageInfo(double timestamp, NetworkPlayer sender, NetworkView view)
-        {
-            this.timestamp = timestamp; this.sender = sender; networkView = view;
-        }
-        public double timestamp { get; }
-        public NetworkPlayer sender { get; }
-        public NetworkView networkView { get; }
-    }
+    public struct NetworkMessageInfo { }
 
     // A real stream of values: the writer appends them, a reader takes them back in order.
     public class BitStream
@@ -94,11 +85,6 @@ namespace UnityEngine
             if (!Network.Started()) return;
             if (mode == RPCMode.All || mode == RPCMode.AllBuffered || mode == RPCMode.Server && Network.isServer)
                 Network.Call(this, name, args ?? new object[0]);
-        }
-        public void RPC(string name, NetworkPlayer target, params object[] args)
-        {
-            if (!Network.Started()) return;
-            if (target == Network.player) Network.Call(this, name, args ?? new object[0]);
         }
     }
 
@@ -206,15 +192,12 @@ namespace UnityEngine
                 if (m == null) continue;
                 found = true;
                 ParameterInfo[] ps = m.GetParameters();
-                object[] call = args;
-                if (ps.Length == args.Length + 1 && ps[args.Length].ParameterType == typeof(NetworkMessageInfo))
-                    call = args.Concat(new object[] { new NetworkMessageInfo(Time.time, player, view) }).ToArray();
-                if (ps.Length != call.Length)
+                if (ps.Length != args.Length)
                 {
                     Debug.LogError("Sending RPC '" + name + "' failed because the number of supplied parameters doesn't match the rpc declaration. Expected " + ps.Length + " but got " + args.Length + " parameters.");
                     continue;
                 }
-                Engine.Invoke(mb, name, call);
+                Engine.Invoke(mb, name, args);
             }
             if (!found)
                 Debug.LogError("RPC call failed because the function '" + name + "' does not exist in any script attached to'" + view.gameObject.name + "'");
@@ -265,13 +248,13 @@ namespace UnityEngine
                 MonoBehaviour mb = writer.observed as MonoBehaviour;
                 if (!writer.isMine || mb == null || Network.sendingOff.Contains(writer.group)) continue;
                 List<object> values = new List<object>();
-                Invoke(mb, "OnSerializeNetworkView", new object[] { new BitStream(values, true), new NetworkMessageInfo(Time.time, writer.owner, writer) });
+                Invoke(mb, "OnSerializeNetworkView", new object[] { new BitStream(values, true), new NetworkMessageInfo() });
                 if (!Network.isMessageQueueRunning) continue;
                 foreach (NetworkView reader in views)
                 {
                     MonoBehaviour target = reader.observed as MonoBehaviour;
                     if (reader == writer || reader.isMine || target == null || reader.viewID != writer.viewID) continue;
-                    Invoke(target, "OnSerializeNetworkView", new object[] { new BitStream(values, false), new NetworkMessageInfo(Time.time, writer.owner, reader) });
+                    Invoke(target, "OnSerializeNetworkView", new object[] { new BitStream(values, false), new NetworkMessageInfo() });
                 }
             }
         }

@@ -8,7 +8,7 @@ using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+    public enum ForceMode { Force, Impulse }
 
     /// A body the physics step moves. Forces gather until the next step, as in Unity.
     public class Rigidbody : Component
@@ -24,13 +24,7 @@ namespace UnityEngine
         public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
         public void AddForce(Vector3 force, ForceMode mode)
         {
-            switch (mode)
-            {
-                case ForceMode.Force: pendingDv += force * (Time.fixedDeltaTime / mass); break;
-                case ForceMode.Acceleration: pendingDv += force * Time.fixedDeltaTime; break;
-                case ForceMode.Impulse: pendingDv += force / mass; break;
-                default: pendingDv += force; break;
-            }
+            pendingDv += mode == ForceMode.Force ? force * (Time.fixedDeltaTime / mass) : force / mass;
         }
 
         /// Moves the body to the position at the next physics step.
@@ -106,7 +100,6 @@ namespace UnityEngine
         public Vector3 normal;
         public float distance;
         public Collider collider;
-        public Rigidbody rigidbody { get { return collider != null ? collider.Body : null; } }
         /// The hit body's transform, or the collider's when it has no body.
         public Transform transform
         {
@@ -125,7 +118,6 @@ namespace UnityEngine
         public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
         internal static readonly HashSet<(Collider, Collider)> ignored = new HashSet<(Collider, Collider)>(new PairComparer());
 
-        public static void IgnoreCollision(Collider a, Collider b) { IgnoreCollision(a, b, true); }
         public static void IgnoreCollision(Collider a, Collider b, bool ignore)
         {
             if (a == null || b == null) throw new NullReferenceException();
@@ -163,7 +155,7 @@ namespace UnityEngine
                 bool miss = false;
                 for (int k = 0; k < 3 && !miss; k++)
                 {
-                    float o = Vector3.Dot(origin - ctr, ax[k]), d = Vector3.Dot(dir, ax[k]), h = Get(half, k);
+                    float o = Vector3.Dot(origin - ctr, ax[k]), d = Vector3.Dot(dir, ax[k]), h = half[k];
                     if (Math.Abs(d) < 1e-9f) { miss = o < -h || o > h; continue; }
                     float t1 = (-h - o) / d, t2 = (h - o) / d, s = -1f;
                     if (t1 > t2) { float tmp = t1; t1 = t2; t2 = tmp; s = 1f; }
@@ -190,7 +182,7 @@ namespace UnityEngine
             ext = Vector3.zero;
             for (int j = 0; j < 3; j++)
             {
-                float h = Get(half, j);
+                float h = half[j];
                 ext += new Vector3(Math.Abs(ax[j].x), Math.Abs(ax[j].y), Math.Abs(ax[j].z)) * h;
             }
         }
@@ -202,13 +194,6 @@ namespace UnityEngine
             Aabb(a, out ca, out ea);
             Aabb(b, out cb, out eb);
             return new Vector3(ea.x + eb.x - Math.Abs(ca.x - cb.x), ea.y + eb.y - Math.Abs(ca.y - cb.y), ea.z + eb.z - Math.Abs(ca.z - cb.z));
-        }
-
-        internal static float Get(Vector3 v, int k) { return k == 0 ? v.x : k == 1 ? v.y : v.z; }
-        internal static Vector3 Set(Vector3 v, int k, float f)
-        {
-            if (k == 0) v.x = f; else if (k == 1) v.y = f; else v.z = f;
-            return v;
         }
 
         /// Unordered pair of colliders, by reference.
@@ -276,9 +261,12 @@ namespace UnityEngine
                     Vector3 ca, cb, o = Physics.Overlap(cols[i], cols[h.j], out ca, out cb);
                     if (!(o.x > 0f && o.y > 0f && o.z > 0f)) continue;
                     int k = o.x <= o.y && o.x <= o.z ? 0 : o.y <= o.z ? 1 : 2;
-                    float dir = Physics.Get(ca, k) >= Physics.Get(cb, k) ? 1f : -1f;
-                    rb.transform.position += Physics.Set(Vector3.zero, k, dir * Physics.Get(o, k));
-                    if (Physics.Get(rb.velocity, k) * dir < 0f) rb.velocity = Physics.Set(rb.velocity, k, 0f);
+                    float dir = ca[k] >= cb[k] ? 1f : -1f;
+                    Vector3 push = Vector3.zero;
+                    push[k] = dir * o[k];
+                    rb.transform.position += push;
+                    Vector3 v = rb.velocity;
+                    if (v[k] * dir < 0f) { v[k] = 0f; rb.velocity = v; }
                 }
             }
 

@@ -15,11 +15,10 @@ namespace UnityEngine
         public int height { get; set; }
     }
 
-    /// A blank placeholder texture. Pixels are kept as one fill colour until a part differs.
+    /// A blank placeholder texture: its pixels are one colour.
     public class Texture2D : Texture
     {
         Color fill = new Color(0, 0, 0, 0);
-        Color[] pixels;
 
         public Texture2D(int width, int height)
         {
@@ -29,33 +28,12 @@ namespace UnityEngine
 
         public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
 
-        /// Copies the source rect of the screen (one colour) into this texture at (destX, destY).
-        public void ReadPixels(Rect source, int destX, int destY)
-        {
-            Color c = Rendering.screenColor;
-            int w = Math.Min((int)source.width, width - destX), h = Math.Min((int)source.height, height - destY);
-            if (w <= 0 || h <= 0) return;
-            if (destX == 0 && destY == 0 && w == width && h == height)
-            {
-                fill = c;
-                pixels = null;
-                return;
-            }
-            if (pixels == null) pixels = Enumerable.Repeat(fill, width * height).ToArray();
-            for (int y = destY; y < destY + h; y++)
-                for (int x = destX; x < destX + w; x++)
-                    pixels[y * width + x] = c;
-        }
+        /// Copies the screen (one colour) into this texture.
+        public void ReadPixels(Rect source, int destX, int destY) { fill = Rendering.screenColor; }
 
         public void Apply() { }
 
-        public Color[] GetPixels()
-        {
-            if (pixels != null) return (Color[])pixels.Clone();
-            var all = new Color[width * height];
-            for (int i = 0; i < all.Length; i++) all[i] = fill;
-            return all;
-        }
+        public Color[] GetPixels() { return Enumerable.Repeat(fill, width * height).ToArray(); }
     }
 
     public class MovieTexture : Texture
@@ -96,7 +74,6 @@ namespace UnityEngine
     {
         readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
         public Shader shader;
-        public Texture mainTexture;
 
         public Material(Shader shader) { this.shader = shader; color = new Color(1, 1, 1, 1); }
 
@@ -104,7 +81,6 @@ namespace UnityEngine
         {
             name = source.name;
             shader = source.shader;
-            mainTexture = source.mainTexture;
             foreach (var kv in source.colors) colors[kv.Key] = kv.Value;
         }
 
@@ -185,23 +161,17 @@ namespace UnityEngine
         /// Viewport in 0..1 of the screen.
         public Rect rect = new Rect(0, 0, 1, 1);
 
-        public Rect pixelRect
-        {
-            get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height); }
-            set { rect = new Rect(value.x / Screen.width, value.y / Screen.height, value.width / Screen.width, value.height / Screen.height); }
-        }
+        public Rect pixelRect { get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height); } }
     }
 
     public class Light : Behaviour
     {
         public float intensity = 1;
-        public Color color = new Color(1, 1, 1, 1);
     }
 
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = true; }
+        public void Play() { }
     }
 
     public class Animator : Behaviour
@@ -227,7 +197,6 @@ namespace UnityEngine
     {
         public Texture texture;
         public Rect pixelInset;
-        public Color color = new Color(0.5f, 0.5f, 0.5f, 0.5f);
 
         /// Screen rect with y from the top.
         Rect ScreenRect()
