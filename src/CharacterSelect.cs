@@ -41,7 +41,7 @@ public class CharacterSelect : MonoBehaviour
     {
         for (int i = 0; i < nm.intAmountOfPlayers; i++)
         {
-            GUI.Label(new Rect(Screen.width * 0.1f, Screen.height * (0.2f + 0.05f * i), Screen.width / 5f, Screen.height / 30f), "Player " + (i + 1) + ": " + nm.playerList[i].colCurrentCharacter);
+            GUI.Label(new Rect(Screen.width * 0.1f, Screen.height * (0.2f + 0.05f * i), Screen.width / 5f, Screen.height / 30f), "Player " + (i + 1) + ": " + (nm.playerList[i].goPlayerNetworkManager != null ? nm.playerList[i].goPlayerNetworkManager.GetComponent<PlayerNetworkManager>().colCurrentCharacter : PlayerNetworkManager.colCharacter.Undefined));
         }
 
         if (Network.isServer && nm.blnShowCharSelect == false)

@@ -95,6 +95,7 @@ public class FlowTests : World
         Click("Start Pick");
         Assert.True(Shown("Player 1 is picking") && Shown("Agent") && Shown("Bounty Hunter"));
         Click("Agent");
+        Assert.True(Shown("Player 1: Agent") && Shown("Player 2: Undefined"));   // each pick shows as made
         Assert.True(nm.blnAgentPicked);
         Assert.Equal(1, nm.intAgentID);
         Assert.True(Shown("Player 2 is picking"));
