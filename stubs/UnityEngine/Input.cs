@@ -18,6 +18,7 @@ namespace UnityEngine
         internal static readonly HashSet<KeyCode> up = new HashSet<KeyCode>();
         internal static readonly HashSet<KeyCode> wasHeld = new HashSet<KeyCode>();
         internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
+        internal static readonly Dictionary<string, KeyCode> buttons = new Dictionary<string, KeyCode>();
 
         public static bool GetKey(KeyCode key) { return held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
@@ -25,8 +26,9 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) { return down.Contains(button == 0 ? KeyCode.Mouse0 : KeyCode.Mouse1); }
         public static bool GetButtonDown(string buttonName)
         {
-            if (buttonName != "Start") throw new ArgumentException("Input Button " + buttonName + " is not setup.");
-            return down.Contains(KeyCode.JoystickButton7);
+            KeyCode key;
+            if (!buttons.TryGetValue(buttonName, out key)) throw new ArgumentException("Input Button " + buttonName + " is not setup.");
+            return down.Contains(key);
         }
 
         static float Pair(KeyCode minus, KeyCode plus) { return (held.Contains(plus) ? 1f : 0f) - (held.Contains(minus) ? 1f : 0f); }
@@ -52,6 +54,8 @@ namespace UnityEngine
         public static void Hold(KeyCode key) { Input.held.Add(key); }
         public static void Release(KeyCode key) { Input.held.Remove(key); }
         public static void SetAxis(string name, float value) { Input.axes[name] = value; }
+        // Buttons are the game's input settings: the host binds each name to a key.
+        public static void SetButton(string name, KeyCode key) { Input.buttons[name] = key; }
 
         static void InputEdges()
         {
