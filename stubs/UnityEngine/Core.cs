@@ -53,7 +53,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name)
         {
             this.name = name;
@@ -116,9 +115,6 @@ namespace UnityEngine
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
         public NetworkView networkView { get { return GetComponent<NetworkView>(); } }
         public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-        public Light light { get { return GetComponent<Light>(); } }
-        public GUITexture guiTexture { get { return GetComponent<GUITexture>(); } }
-        public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
     }
 
     public class Component : Object
@@ -138,9 +134,6 @@ namespace UnityEngine
         public Renderer renderer { get { return gameObject.renderer; } }
         public NetworkView networkView { get { return gameObject.networkView; } }
         public AudioSource audio { get { return gameObject.audio; } }
-        public Light light { get { return gameObject.light; } }
-        public GUITexture guiTexture { get { return gameObject.guiTexture; } }
-        public ParticleSystem particleSystem { get { return gameObject.particleSystem; } }
     }
 
     public class Behaviour : Component
@@ -253,7 +246,6 @@ namespace UnityEngine
         public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
         public Vector3 InverseTransformDirection(Vector3 direction) { return Quaternion.Inverse(rotation) * direction; }
 
-        public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
         public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
         public void Translate(Vector3 translation, Space relativeTo)
         {
@@ -301,7 +293,6 @@ namespace UnityEngine
     {
         public static void Log(object message) { Engine.Write(message == null ? "Null" : message.ToString()); }
         public static void LogError(object message) { Engine.Write("Error: " + message); }
-        public static void LogWarning(object message) { Engine.Write("Warning: " + message); }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
         public static void DrawLine(Vector3 start, Vector3 end) { }
     }
@@ -336,7 +327,6 @@ namespace UnityEngine
         internal static AsyncOperation pending;
         internal static string pendingLevel;
         public static string loadedLevelName { get; internal set; } = "";
-        public static int loadedLevel { get; internal set; } = -1;
 
         public static void LoadLevel(string name) { LoadLevelAsync(name); }
         public static AsyncOperation LoadLevelAsync(string name)

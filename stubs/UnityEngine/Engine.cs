@@ -54,7 +54,7 @@ namespace UnityEngine
             objects.Clear(); coroutines.Clear(); toDestroy.Clear(); Lines.Clear();
             Time.frameTime = Time.fixedTime = 0f; Time.frameCount = 0;
             Application.pending = null; Application.pendingLevel = null;
-            Application.loadedLevelName = ""; Application.loadedLevel = -1;
+            Application.loadedLevelName = "";
             QuitRequested = false;
             Screen.showCursor = true; Screen.lockCursor = false;
             Random.Reset(); ResetInput(); ResetPads(); ResetPhysics(); ResetRendering(); ResetNetwork(); ResetAudio();
@@ -307,7 +307,6 @@ namespace UnityEngine
             foreach (GameObject go in Objects.Where(o => o.transform.parent == null && !o.keep)) DestroyNow(go);
             int index = levels.FindIndex(l => l.Key == name);
             Application.loadedLevelName = name;
-            Application.loadedLevel = index;
             Build(() => { levels[index].Value(); return null; }, null);
             if (op != null) op.isDone = true;
             Broadcast("OnLevelWasLoaded", index, true);

@@ -7,8 +7,8 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None, Space, Return, Escape, Tab, P, N, E, W, A, S, D, Q, R, F, M,
-        UpArrow, DownArrow, LeftArrow, RightArrow, LeftShift, Mouse0, Mouse1, JoystickButton7
+        None, Space, Return, Escape, Tab, P, N, E, W, A, S, D,
+        UpArrow, DownArrow, LeftArrow, RightArrow, Mouse0, Mouse1, JoystickButton7
     }
 
     public static class Input

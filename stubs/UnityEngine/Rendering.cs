@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum TextureFormat { Alpha8, RGB24, RGBA32, ARGB32 }
+    public enum TextureFormat { RGB24 }
 
     public class Texture : Object
     {
@@ -125,7 +125,6 @@ namespace UnityEngine
                 }
                 return shared;
             }
-            set { shared = value; own = true; }
         }
     }
 
