@@ -3,10 +3,12 @@
 // Wwise calls print as they happen, with the simulated time. See README.md for the commands.
 using System;
 using System.Collections;
+using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
@@ -86,18 +88,15 @@ public static class Program
                 }
                 else Engine.Write(pad == null ? "No pad: type pad first" : "Unknown button: " + a[0] + " (Action1 or Start)");
                 break;
-            case "connect":
-                try
+            case "sleep":
+                // Frames for S real seconds, so that another copy can join or act meanwhile.
+                Stopwatch clock = Stopwatch.StartNew();
+                for (int i = 1; i <= Flt(a[0]) * 60 && !Engine.QuitRequested; i++)
                 {
-                    NetworkPlayer p = Engine.AddRemotePlayer();
-                    Engine.Write("Remote player " + p + (Network.connections.Contains(p) ? " joined" : " was refused")
-                        + "; connections: " + Network.connections.Length);
+                    Engine.Frame();
+                    int ms = (int)(i * 1000 / 60f - clock.ElapsedMilliseconds);
+                    if (ms > 0) Thread.Sleep(ms);
                 }
-                catch (InvalidOperationException e) { Engine.Write(e.Message); }
-                break;
-            case "drop":
-                try { Engine.DropRemotePlayer(Num(a[0])); Engine.Write("Remote player " + a[0] + " left; connections: " + Network.connections.Length); }
-                catch (ArgumentException e) { Engine.Write(e.Message); }
                 break;
             case "show":
                 Engine.Write("Screen (" + Engine.DrawList.Count + " items):");
@@ -106,7 +105,7 @@ public static class Program
             case "inspect": Inspect(rest); break;
             case "quit": return false;
             default:
-                Engine.Write("Unknown command: " + cmd + " (wait, hold, release, mouse, click, clickat, pad, stick, button, connect, drop, show, inspect, quit)");
+                Engine.Write("Unknown command: " + cmd + " (wait, hold, release, mouse, click, clickat, pad, stick, button, sleep, show, inspect, quit)");
                 break;
         }
         return true;

@@ -65,6 +65,8 @@ namespace UnityEngine
         static partial void RenderCameras();
         static partial void BeginGUI();
         static partial void EndGUI();
+        static partial void NetworkIn();
+        static partial void SceneViews();
         static partial void NetworkSync();
         static partial void ResetPads();
         static partial void ResetPhysics();
@@ -77,6 +79,7 @@ namespace UnityEngine
         {
             Time.frameCount++;
             Time.frameTime += FrameLength;
+            NetworkIn();
             InputEdges();
             PadEdges();
             while (Time.fixedTime + Time.fixedDeltaTime <= Time.frameTime + 1e-5f)
@@ -308,6 +311,7 @@ namespace UnityEngine
             int index = levels.FindIndex(l => l.Key == name);
             Application.loadedLevelName = name;
             Build(() => { levels[index].Value(); return null; }, null);
+            SceneViews();
             if (op != null) op.isDone = true;
             Broadcast("OnLevelWasLoaded", index, true);
         }
