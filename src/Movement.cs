@@ -746,7 +746,9 @@ public class Movement : MonoBehaviour {
 		{
 			AkSoundEngine.PostEvent("PLAY_SPEED_BOOSTS", this.gameObject);
 			Debug.Log("Boosting");
-			StartCoroutine(BoostPlayerForDuration(boost));
+			// Only the owner's copy has its camera: the coroutine is local only.
+			if(networkView.isMine)
+				StartCoroutine(BoostPlayerForDuration(boost));
 		}
 	}
 	
@@ -799,6 +801,7 @@ public class Movement : MonoBehaviour {
 		
 	}
 	
+	[RPC]
 	public void ActivatePlayerStun()
 	{
 		// Cleared here so that only collisions during this stun can end it early.

@@ -19,7 +19,6 @@ public class PlayerPowerup : MonoBehaviour {
 	
 	// Use this for initialization
 	void Start () {
-		// The list is taken once, so players that spawn later are never targeted.
 		playersInScene = GameObject.FindGameObjectsWithTag("Player");
 	}
 	
@@ -48,6 +47,8 @@ public class PlayerPowerup : MonoBehaviour {
 	
 	private void StunClosestPlayer()
 	{
+		// Taken again here: in a network game the other players spawn after this one.
+		playersInScene = GameObject.FindGameObjectsWithTag("Player");
 		GameObject targetPlayer = playersInScene[1];
 		Vector3 dirToPlayer = Vector3.zero;
 		// Only players closer than 100 can be picked, and the 75-unit raycast limits hits further.
@@ -92,7 +93,11 @@ public class PlayerPowerup : MonoBehaviour {
 			// The first thing hit must be the target itself; anything in between blocks the stun.
 			if(hit.transform == targetPlayer.transform)
 			{
-				targetPlayer.GetComponent<Movement>().ActivatePlayerStun();
+				// In a network game the target's owner runs the stun: a copy takes its state from it.
+				if(Network.isClient || Network.isServer)
+					targetPlayer.networkView.RPC("ActivatePlayerStun", RPCMode.All);
+				else
+					targetPlayer.GetComponent<Movement>().ActivatePlayerStun();
 				
 				Debug.Log(targetPlayer.name + " hit at: " + targetPlayer.transform.position);
 				Debug.DrawLine(ray.origin, hit.point);

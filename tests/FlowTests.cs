@@ -1,9 +1,13 @@
 // The game's flow (intro, menu, lobby, loading, start, finish), its music, network state and
 // localization, driven from the start's levels and prefabs as the program plays them.
+using System;
+using System.Diagnostics;
 using System.Linq;
+using System.Threading;
 using InControl;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
 public class FlowTests : World
 {
@@ -80,6 +84,44 @@ public class FlowTests : World
         Assert.True(me.networkView.isMine);
         Assert.Equal(1, Nm().intAmountOfPlayers);
         NoException();
+    }
+
+    // Job 2, join: Join Game connects to another copy of the start that hosts; this copy becomes
+    // player 2 and the host's lobby loads here, with both players listed.
+    [Fact]
+    public void JoinGameMakesThisCopyPlayerTwoInTheHostsLobby()
+    {
+        ProcessStartInfo start = new ProcessStartInfo("dotnet", "Example.dll")
+            { WorkingDirectory = AppContext.BaseDirectory, RedirectStandardInput = true, RedirectStandardOutput = true };
+        using (Process host = Process.Start(start))
+        using (ManualResetEventSlim hosting = new ManualResetEventSlim())
+        {
+            host.OutputDataReceived += (o, e) => { if (e.Data != null && e.Data.Contains("> sleep")) hosting.Set(); };
+            host.BeginOutputReadLine();
+            host.StandardInput.WriteLine("hold Return 1\nwait 1\nclick Host Game\nsleep 30\nquit");
+            try
+            {
+                Assert.True(hosting.Wait(30000), "the host copy did not host");
+                Load("MainMenu");
+                Engine.Frame();
+                Click("Join Game", 1);
+                PlayerNetworkManager me = null;
+                for (int i = 0; i < 600 && !(me != null && Shown("Player 2: Undefined")); i++)
+                {
+                    Engine.Frame();
+                    GameObject go = GameObject.Find("PlayerNetworkManagerP2");
+                    me = go == null ? null : go.GetComponent<PlayerNetworkManager>();
+                }
+                Assert.True(Network.isClient);
+                Assert.Equal("lobbyScene", Application.loadedLevelName);
+                Assert.True(me.networkView.isMine);
+                Assert.Equal(2, me.intCurrentPlayerNumber);
+                Assert.True(Shown("Player 1: Undefined") && Shown("Player 2: Undefined"));
+                Assert.False(Shown("Start Pick"));       // only the host opens the pick
+                NoException();
+            }
+            finally { Network.Disconnect(); host.Kill(); }
+        }
     }
 
     // Job 3: players listed; the host opens the pick and picks on its turn; a picked character is
@@ -303,6 +345,27 @@ public class FlowTests : World
         copy.GetComponent<PlayerManager>().intScore = 50;
         Engine.Frame();
         Assert.Equal(5, copy.GetComponent<PlayerManager>().intScore);
+        NoException();
+    }
+
+    // Rule (jobs 8, 9 in a network game): the laser stun finds a player who spawned after the
+    // stunner; another player's copy on the boost pad posts the boost but runs no boost here.
+    [Fact]
+    public void NetworkGameStunFindsLaterPlayerAndCopiesDoNotBoost()
+    {
+        GameObject mine = Race();
+        Engine.Frames(200);
+        NetworkPlayer remote = Engine.AddRemotePlayer();
+        GameObject copy = (GameObject)Object.Instantiate(Resources.Load("Character Models/Player_Reporter"), mine.transform.position + Vector3.forward * 5, Quaternion.identity);
+        foreach (NetworkView v in copy.GetComponentsInChildren<NetworkView>()) v.owner = remote;
+        Engine.Frame();
+        mine.GetComponent<PlayerPowerup>().enumSelectedObject = PlayerPowerup.enumPowerups.laserstun;
+        Engine.Hold(KeyCode.E); Engine.Frame(); Engine.Release(KeyCode.E);
+        Assert.Contains(Engine.Lines, l => l.StartsWith("Player_Reporter(Clone) hit at"));
+        Engine.Lines.Clear();
+        copy.transform.position = GameObject.Find("BoostPad").transform.position;
+        Engine.Frames(2);
+        Assert.Contains("Boosting", Engine.Lines);
         NoException();
     }
 
