@@ -551,7 +551,7 @@ namespace UnityEngine
         static partial void SceneViews()
         {
             Network.lastSceneID = 0;
-            foreach (NetworkView view in Objects.SelectMany(o => o.GetComponents<NetworkView>())) view.viewID.GetHashCode();
+            foreach (NetworkView view in Objects.SelectMany(o => o.GetComponents<NetworkView>())) _ = view.viewID;
         }
 
         // Each owned, observed view writes its state: it goes to the other peers, and copies here
