@@ -41,6 +41,8 @@ public class ColorCamera : MonoBehaviour
 		image.ReadPixels(rect,0,0);
 		image.Apply();
 		Color[] pix = image.GetPixels();
+		// A new texture every render, so it is freed once read.
+		Destroy(image);
 		for(int i =0; i < pix.Length; i++)
 		{
 			Red += pix[i].r;

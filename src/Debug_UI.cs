@@ -22,7 +22,7 @@ public class Debug_UI : MonoBehaviour
 		m_m = gameObject.GetComponent<Movement>();
 		m_b = gameObject.GetComponent<Boost>();
 		gravity = gameObject.GetComponent<Gravity>();
-		Player = GameObject.FindGameObjectWithTag("Player");
+		Player = gameObject;
 	}
 	
 	// Update is called once per frame
@@ -65,8 +65,6 @@ public class Debug_UI : MonoBehaviour
 			GUI.Label (new Rect (15, 25, 150, 100), "Grounded: " + isGrounded);
 			GUI.Label (new Rect (15, 50, 150, 100), "Current Boost: " + currentBoost.ToString("0.0"));
 			GUI.Label (new Rect (15, 75, 150, 100), "Current Gravity: " + currentGravity);
-			// Velocity comes from the object found by the Player tag in Start, not from this
-			// object's rigidbody.
 			GUI.Label (new Rect (15, 110, 150, 100), "Current Velocity: " + Player.rigidbody.velocity);
 			// Vertical speed is dropped, so a velocity of (3, -9, 4) shows as 5.0.
 			Vector2 XZspeedOnly = new Vector2(Player.rigidbody.velocity.x, Player.rigidbody.velocity.z);

@@ -92,17 +92,18 @@ public class FPSCamera : MonoBehaviour
 		float translateChange = Input.GetAxis ("Mouse Y");
 		translateChange *= fltSensitivityMouseY;
 		// Mouse Y is negated, so moving the mouse up lowers x.
-		float translateCamera = transform.localEulerAngles.x + (translateChange * -1);
+		// Wrapped to 0 to 360, so a fast move past either end still lands on one side.
+		float translateCamera = Mathf.Repeat (transform.localEulerAngles.x + (translateChange * -1), 360f);
 		fltVerticalLookRange = Mathf.Clamp (fltVerticalLookRange, 0.0f, 89.0f);
 
-		// The 270 and 90 bounds tell which side of zero the angle wrapped to. Past a limit on that
-		// side, it snaps to the limit.
-		if (translateCamera > 270 && translateCamera < m_vertLookDownMax) 
+		// The 180 bound tells which side of zero the angle wrapped to. Past a limit on that side,
+		// it snaps to the limit.
+		if (translateCamera >= 180 && translateCamera < m_vertLookDownMax) 
 		{	
 			translateCamera = m_vertLookDownMax;
 		}
 		
-		if (translateCamera < 90 && translateCamera > m_vertLookUpMax) 
+		if (translateCamera < 180 && translateCamera > m_vertLookUpMax) 
 		{
 			translateCamera = m_vertLookUpMax;				
 		}

@@ -40,7 +40,8 @@ public class FinishLineManager : MonoBehaviour
 
     void OnTriggerEnter(Collider other)
     {
-        if (other.gameObject.tag == "Player")
+        // A player already listed is not counted again.
+        if (other.gameObject.tag == "Player" && !players.Contains(other.gameObject))
         {
 			// Only the locally owned player sets the win music and frees the cursor.
 			if(other.gameObject.networkView.isMine)
@@ -54,8 +55,6 @@ public class FinishLineManager : MonoBehaviour
             //code that add score logic when a player crosses the finish line
 
             players.Add(other.gameObject);
-            // Every trigger entry is added and counted, so a player entering twice takes two
-            // places.
             intPlayersCross += 1;
             
             // Place bonus is 1st x1.4, 2nd x1.3, 3rd x1.2, 4th x1.1, and none from 5th on. The int

@@ -46,6 +46,10 @@ public class FloatingPlatforms : MonoBehaviour {
 		m_vctStartLoc = transform.position;
 		// The direction is read once here, so inspector changes made after Start have no effect.
 		m_vctMoveDir = new Vector3(fltX, fltY, fltZ);
+		// A negative direction or speed heads for the min bound first.
+		m_blnXSwitch = fltX * fltSpeed >= 0;
+		m_blnYSwitch = fltY * fltSpeed >= 0;
+		m_blnZSwitch = fltZ * fltSpeed >= 0;
 	}
 
 	//------- UPDATE --------

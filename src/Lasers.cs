@@ -63,8 +63,9 @@ public class Lasers : MonoBehaviour {
 		Debug.DrawRay(transform.position, transform.forward * 100, Color.blue);
 		
 		//Going to create a new line for every time the laser touches a new object - in this case it's our number of reflections
-		m_intAmountOfPoints = intAmountOfReflections;
-		// Vertex 0 is always the emitter, and each later vertex is a hit point.
+		// Vertex 0 is always the emitter, and each hit adds the next vertex, so a miss leaves no
+		// old point behind.
+		m_intAmountOfPoints = 1;
 		lineRenderer.SetVertexCount(m_intAmountOfPoints);
 		lineRenderer.SetPosition(0, transform.position);
 		
@@ -85,11 +86,8 @@ public class Lasers : MonoBehaviour {
 					
 					Debug.DrawRay(hit.point, hit.normal * 3, Color.red);
 					
-					//check if we need to add a new row to the line renderer
-					if(intAmountOfReflections == 1){
-						// With one reflection the count grows to 2, so that position 1 exists.
-						lineRenderer.SetVertexCount(m_intAmountOfPoints+=1);
-					}
+					//add a new row to the line renderer
+					lineRenderer.SetVertexCount(m_intAmountOfPoints+=1);
 					
 					//Set first EYE position of our line renderer, based on LINECAST above, which is where our first reflection ends, or were our rays hits, effectively reflecting from one object, to wherever the ray hits object #2
 					lineRenderer.SetPosition(indexPosition+1, hit.point);
@@ -116,14 +114,14 @@ public class Lasers : MonoBehaviour {
 					Debug.DrawRay(hit.point, vctInDirection * 100, Color.magenta);
 					
 					//check if we need to add a new row to the line renderer
-					if(intAmountOfReflections == 1 && indexPosition < intAmountOfReflections){
+					if(indexPosition > 1){
 						lineRenderer.SetVertexCount(m_intAmountOfPoints+=1);
 					}
 					//Creates the next Row in the Line Renderer -- ongoing loop will create new as the ray hits new objects to reflect off
-					if(indexPosition < intAmountOfReflections){
-						// The last pass, where the index equals intAmountOfReflections, only casts
-						// and stuns and writes no vertex.
-						lineRenderer.SetPosition(indexPosition+1, hit.point);
+					if(indexPosition > 1){
+						// Pass 1 repeats the first cast, whose hit is already vertex 1, so pass n
+						// writes vertex n.
+						lineRenderer.SetPosition(indexPosition, hit.point);
 					}
 				}
 				

@@ -670,11 +670,11 @@ public class Movement : MonoBehaviour {
 			
 			if(gravity.vctCurrentGravityDirection == Vector3.left)
 			{
-				m_fltSubtractFromJumpForce = gameObject.rigidbody.velocity.x;
+				m_fltSubtractFromJumpForce = -gameObject.rigidbody.velocity.x;
 			}
 			else
 			{
-				m_fltSubtractFromJumpForce = -gameObject.rigidbody.velocity.x;
+				m_fltSubtractFromJumpForce = gameObject.rigidbody.velocity.x;
 			}
 			
 		}
@@ -684,11 +684,11 @@ public class Movement : MonoBehaviour {
 			
 			if(gravity.vctCurrentGravityDirection == Vector3.forward)
 			{
-				m_fltSubtractFromJumpForce = -gameObject.rigidbody.velocity.z;
+				m_fltSubtractFromJumpForce = gameObject.rigidbody.velocity.z;
 			}
 			else
 			{
-				m_fltSubtractFromJumpForce = gameObject.rigidbody.velocity.z;
+				m_fltSubtractFromJumpForce = -gameObject.rigidbody.velocity.z;
 			}
 			
 		}
@@ -827,7 +827,7 @@ public class Movement : MonoBehaviour {
 			if(hasHitWall)
 			{
 				enumCurrentState = enumPlayerStates.still;
-				transform.position = startingPos + transform.forward*(stunPushbackDistance - 1);
+				transform.position = startingPos - transform.forward*(stunPushbackDistance - 1);
 				break;
 			}
 			

@@ -258,7 +258,7 @@ public class NetworkManager : MonoBehaviour
     }
 
     [RPC]
-    void LoadGameScene(string level, int levelPrefix)
+    IEnumerator LoadGameScene(string level, int levelPrefix)
     {
         m_intLastLevelPrefix = levelPrefix;
 
@@ -275,6 +275,9 @@ public class NetworkManager : MonoBehaviour
         Network.SetLevelPrefix(levelPrefix);        
         Application.LoadLevel("LoadingScene");
 
+        // The level loads at the end of this frame; its objects are in place in the next one.
+        yield return null;
+
         // Allow receiving data again
         Network.isMessageQueueRunning = true;
 
@@ -283,7 +286,7 @@ public class NetworkManager : MonoBehaviour
     }
 
     [RPC]
-    void LoadLobbyScene(string level, int levelPrefix)
+    IEnumerator LoadLobbyScene(string level, int levelPrefix)
     {
         m_intLastLevelPrefix = levelPrefix;
 
@@ -299,6 +302,9 @@ public class NetworkManager : MonoBehaviour
         // This will prevent old updates from clients leaking into a newly created scene
         Network.SetLevelPrefix(levelPrefix);
         Application.LoadLevel("lobbyScene");
+
+        // The level loads at the end of this frame; its objects are in place in the next one.
+        yield return null;
 
         // Allow receiving data again
         Network.isMessageQueueRunning = true;

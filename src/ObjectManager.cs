@@ -73,7 +73,7 @@ public class ObjectManager : MonoBehaviour
                 // still exists.
                 if (other.tag == "Player" && !normVars.playerList.Contains(other.gameObject)) 
                    {
-                        other.GetComponent<PlayerManager>().intScore += specVars.artifactPointValue;
+                        other.GetComponent<PlayerManager>().intScore += normVars.artifactPointValue;
                         normVars.particleFeedback.Play();
                         // Destroy only takes effect at the end of the frame, so the list update
                         // and sound below still run after this.
@@ -248,6 +248,7 @@ public class ObjectManager : MonoBehaviour
 public class NormArtVariables
 {
     public int artifactHealth;
+    public int artifactPointValue;
     public ParticleSystem particleFeedback;
 
     [HideInInspector]// Will be overwritten when the object is later configured, so why show it?

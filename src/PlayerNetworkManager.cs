@@ -73,9 +73,9 @@ public class PlayerNetworkManager : MonoBehaviour
         //Assign current Score to the Server
         if (NetworkManager.m_loadScore == true)
         {
-            // Only the owner pushes its score. m_goSpawnedPlayer must already be spawned with a
-            // PlayerManager by the time NetworkManager.m_loadScore is true.
-            if (networkView.isMine)
+            // Only the owner pushes its score, once its character has spawned with a
+            // PlayerManager.
+            if (networkView.isMine && m_goSpawnedPlayer != null)
             {
                 UpdateScoreCount(m_goSpawnedPlayer.GetComponent<PlayerManager>().intScore);
                 networkView.RPC("UpdateScoreCount", RPCMode.Others, m_goSpawnedPlayer.GetComponent<PlayerManager>().intScore);
@@ -176,8 +176,9 @@ public class PlayerNetworkManager : MonoBehaviour
     //------ SCENES CHANGED--------
     void OnLevelWasLoaded(int level)
     {
-        // Cleared so a spawn point found in an earlier scene is never reused.
+        // Cleared so a spawn point or player from an earlier scene is never reused.
         m_goFindSpawn = null;
+        m_goSpawnedPlayer = null;
 
         // Only the owner spawns its character. Network.Instantiate then creates the copies on the
         // other peers.
@@ -220,9 +221,12 @@ public class PlayerNetworkManager : MonoBehaviour
                     }
                 }
 
-                // This needs a character spawned above with a PlayerManager. The server is told
-                // the slot number, here 1.
-                m_goSpawnedPlayer.GetComponent<PlayerManager>().networkView.RPC("AssignPlayer", RPCMode.Server, 1);
+                // Only a character spawned above, which has a PlayerManager, is assigned. The
+                // server is told the slot number, here 1.
+                if (m_goSpawnedPlayer != null)
+                {
+                    m_goSpawnedPlayer.GetComponent<PlayerManager>().networkView.RPC("AssignPlayer", RPCMode.Server, 1);
+                }
             }
 
             //Player 2
@@ -254,7 +258,10 @@ public class PlayerNetworkManager : MonoBehaviour
                     }
                 }
 
-                m_goSpawnedPlayer.GetComponent<PlayerManager>().networkView.RPC("AssignPlayer", RPCMode.Server, 2);
+                if (m_goSpawnedPlayer != null)
+                {
+                    m_goSpawnedPlayer.GetComponent<PlayerManager>().networkView.RPC("AssignPlayer", RPCMode.Server, 2);
+                }
             }
 
             //Player 3
@@ -286,7 +293,10 @@ public class PlayerNetworkManager : MonoBehaviour
                     }
                 }
 
-                m_goSpawnedPlayer.GetComponent<PlayerManager>().networkView.RPC("AssignPlayer", RPCMode.Server, 3);
+                if (m_goSpawnedPlayer != null)
+                {
+                    m_goSpawnedPlayer.GetComponent<PlayerManager>().networkView.RPC("AssignPlayer", RPCMode.Server, 3);
+                }
             }
 
             //Player 4
@@ -317,7 +327,10 @@ public class PlayerNetworkManager : MonoBehaviour
                         m_goSpawnedPlayer = Network.Instantiate(Resources.Load("Character Models/Player_BountyHunter", typeof(GameObject)), m_goFindSpawn.transform.position, m_goFindSpawn.transform.rotation, 2) as GameObject;
                     }
                 }
-                m_goSpawnedPlayer.GetComponent<PlayerManager>().networkView.RPC("AssignPlayer", RPCMode.Server, 4);
+                if (m_goSpawnedPlayer != null)
+                {
+                    m_goSpawnedPlayer.GetComponent<PlayerManager>().networkView.RPC("AssignPlayer", RPCMode.Server, 4);
+                }
             }
         }
     }

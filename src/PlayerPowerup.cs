@@ -49,7 +49,8 @@ public class PlayerPowerup : MonoBehaviour {
 	{
 		// Taken again here: in a network game the other players spawn after this one.
 		playersInScene = GameObject.FindGameObjectsWithTag("Player");
-		GameObject targetPlayer = playersInScene[1];
+		// With no one inside the cone there is no target, and the stun is spent on nothing.
+		GameObject targetPlayer = null;
 		Vector3 dirToPlayer = Vector3.zero;
 		// Only players closer than 100 can be picked, and the 75-unit raycast limits hits further.
 		float distToPlayer = 100f;
@@ -81,6 +82,11 @@ public class PlayerPowerup : MonoBehaviour {
 					}
 				}
 			}
+		}
+		
+		if(targetPlayer == null)
+		{
+			return;
 		}
 		
 		dirToPlayer = (targetPlayer.transform.position - transform.position).normalized;

@@ -83,7 +83,10 @@ public class TextureReader : MonoBehaviour
 	void FixedUpdate()
 	{
 		CastAllRays();
-		DebugRays();
+		if(m_debuggingActive)
+		{
+			DebugRays();
+		}
 	}
 
 	void DebugRays()

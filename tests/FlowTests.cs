@@ -381,7 +381,8 @@ public class FlowTests : World
         Assert.Equal("Irse", loc.Read("Quit"));
     }
 
-    // Rule: places 1-4 multiply the score by 1.4, 1.3, 1.2, 1.1, truncated; from the 5th on, none.
+    // Rule: places 1-4 multiply the score by 1.4, 1.3, 1.2, 1.1, truncated; from the 5th on, none;
+    // a player entering again takes no second place.
     [Fact]
     public void FinishPlacesMultiplyAndTruncate()
     {
@@ -389,16 +390,20 @@ public class FlowTests : World
         Engine.Frames(200);
         Vector3 away = GameObject.Find("P1Spawn").transform.position;
         int[] scores = new int[5];
+        GameObject first = null;
         for (int i = 0; i < 5; i++)
         {
             GameObject runner = (GameObject)Network.Instantiate(Resources.Load("Character Models/Player_Agent"), Builders.MoveToEnd, Quaternion.identity, 2);
             runner.GetComponent<PlayerManager>().intScore = 13;
+            first = first ?? runner;
             Engine.Frames(3);
             runner.transform.position = away + Vector3.right * (3 + 2 * i);
             Engine.Frame();
             scores[i] = runner.GetComponent<PlayerManager>().intScore;
         }
         Assert.Equal(new[] { 18, 16, 15, 14, 13 }, scores);
+        first.transform.position = Builders.MoveToEnd;   // the first one enters again
+        Engine.Frames(3);
         Assert.Equal(5, GameObject.Find("FinishLine").GetComponent<FinishLineManager>().intPlayersCross);
         NoException();
     }

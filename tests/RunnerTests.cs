@@ -180,7 +180,8 @@ public class RunnerTests : World
     }
 
     // Job 9: the stun trigger freezes the runner and pushes it 3 back over 1 s; the laser's line
-    // ends on a runner in its path, which it stuns; the stun block stuns on a blunt hit.
+    // ends on a runner in its path, which it stuns; the stun block stuns on a blunt hit; a stun
+    // pushed into a crate ends 2 back.
     [Fact]
     public void Job9_StunTriggerLaserAndBluntHit()
     {
@@ -208,10 +209,15 @@ public class RunnerTests : World
         Assert.True(Until(() => m.enumCurrentState == State.still, 40));
         Assert.Equal(z - 3f, p.transform.position.z, 1);
         Assert.Contains("End Stunt", Engine.Lines);
+        z = p.transform.position.z;
+        Builders.Obj("Crate", p.transform.position - new Vector3(0, 0, 2.5f), new Vector3(4, 4, 1), Builders.Col.Solid);
+        m.ActivatePlayerStun();   // pushed back into a crate: the stun ends 2 back
+        Assert.True(Until(() => m.enumCurrentState == State.still, 70));
+        Assert.Equal(z - 2f, p.transform.position.z, 1);
     }
 
     // Job 9, power-up: E with the laser stun stuns the nearest player ahead (not one further
-    // ahead); with a crate in the way, nobody.
+    // ahead); with a crate in the way, or nobody ahead, nobody.
     [Fact]
     public void Job9_LaserStunPowerUpHitsNearestPlayerAhead()
     {
@@ -235,10 +241,18 @@ public class RunnerTests : World
         Press(KeyCode.E);
         Assert.Equal(State.still, b.GetComponent<Movement>().enumCurrentState);
         Assert.Contains("Player_Agent(Clone) blocked by Crate", Engine.Lines);
+        Object.Destroy(GameObject.Find("Crate"));
+        a.transform.rotation = Quaternion.Euler(0, 180, 0);   // the others are behind: no target
+        pickup();
+        Engine.Frames(5);
+        Press(KeyCode.E);
+        Assert.Equal(State.still, b.GetComponent<Movement>().enumCurrentState);
+        Assert.Equal(PlayerPowerup.enumPowerups.noPowerup, a.GetComponent<PlayerPowerup>().enumSelectedObject);
     }
 
     // Job 10: running through the race's pick-ups gives the laser stun, then the boost, each
-    // pick-up vanishing; E spends the boost: speed 300, nothing held.
+    // pick-up vanishing; E spends the stun with nobody to hit, then the boost: speed 300, nothing
+    // held.
     [Fact]
     public void Job10_PickupsGiveTheirTypeAndESpendsIt()
     {
@@ -249,6 +263,8 @@ public class RunnerTests : World
         Assert.True(Until(() => pp.enumSelectedObject == PlayerPowerup.enumPowerups.laserstun));
         Engine.Frame();
         Assert.Null(GameObject.Find("PowerUp_LaserStun"));
+        Press(KeyCode.E);   // alone in the race: the stun is spent on nobody
+        Assert.Equal(PlayerPowerup.enumPowerups.noPowerup, pp.enumSelectedObject);
         Assert.True(Until(() => pp.enumSelectedObject == PlayerPowerup.enumPowerups.boost));
         Engine.Release(KeyCode.W);
         Engine.Frame();
@@ -371,7 +387,8 @@ public class RunnerTests : World
     }
 
     // Rule: a laser with one reflection draws emitter to first hit and stuns only on that
-    // segment; with two it also casts the bounce and stuns a player on it.
+    // segment; with two it also casts the bounce, draws it and stuns a player on it; a miss
+    // leaves the emitter alone.
     [Fact]
     public void Lasers_PathAndReflectedSegment()
     {
@@ -391,10 +408,16 @@ public class RunnerTests : World
         l.intAmountOfReflections = 2;
         Engine.Frame();
         Assert.Equal(State.frozen, m.enumCurrentState);
+        Assert.Equal(3, line.Positions.Length);
+        Assert.True(line.Positions[1] == new Vector3(5, 1, 5) && line.Positions[2].x < 5 && line.Positions[2].z > 5);
+        laser.transform.rotation = Quaternion.Euler(-90, 0, 0);   // up, at nothing: no old points
+        Engine.Frame();
+        Assert.Single(line.Positions);
+        Assert.DoesNotContain("Error: LineRenderer.SetPosition index out of bounds!", Engine.Lines);
     }
 
     // Rule: Mouse X turns the body 15 degrees a unit; Mouse Y pitches the camera 2 a unit, clamped
-    // at 45 down and 315 (45 up) for the look range of 45.
+    // at 45 down and 315 (45 up) for the look range of 45, also when one step passes 90.
     [Fact]
     public void FPSCamera_MouseLookClamp()
     {
@@ -415,5 +438,9 @@ public class RunnerTests : World
         Assert.Equal(345f, cam.localEulerAngles.x, 2);
         Engine.Frames(3);
         Assert.Equal(315f, cam.localEulerAngles.x, 2);
+        Engine.SetAxis("Mouse Y", -30);   // 60 a frame: past the lower limit in one step
+        Engine.Frames(3);
+        Assert.Equal(45f, cam.localEulerAngles.x, 2);
+        Assert.Equal(0f, cam.localEulerAngles.y, 2);
     }
 }

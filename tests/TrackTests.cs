@@ -136,11 +136,15 @@ public class TrackTests : World
         NoException();
     }
 
-    // Rule (job 12): a floating platform turns at start + max, then at start + min, and back.
+    // Rule (job 12): a floating platform turns at start + max, then at start + min, and back; one
+    // set off the negative way turns at min first.
     [Fact]
     public void FloatingPlatformTurnsAtItsBounds()
     {
         Race();
+        FloatingPlatforms back = Builders.Obj("Back", Vector3.zero, Vector3.one).AddComponent<FloatingPlatforms>();
+        back.blnRelativeToWorld = true;
+        back.fltZ = -1; back.fltMinZ = -3; back.fltMaxZ = 3; back.fltSpeed = 2;
         float z0 = At("FloatingPlatform").z, min = 0, max = 0, step = 2f / 60;
         for (int i = 0; i < 300; i++)
         {
@@ -151,6 +155,7 @@ public class TrackTests : World
         Assert.InRange(max, 3f, 3f + step + 1e-3f);
         Assert.InRange(min, -3f - step - 1e-3f, -3f);
         Assert.InRange(At("FloatingPlatform").z - z0, -2.1f, -1.9f);   // rising again
+        Assert.InRange(At("Back").z, 1.5f, 2.5f);   // set off the negative way: -3, 3, falling again
     }
 
     // Rule (job 12): a switched object keeps its state for the off time, then is on for the on

@@ -292,7 +292,8 @@ namespace UnityEngine
                 if (go.transform.parent != null) go.transform.parent.children.Remove(go.transform);
                 return;
             }
-            Component comp = (Component)obj;
+            Component comp = obj as Component;
+            if (comp == null) { obj.destroyed = true; return; }   // an asset, such as a texture
             Behaviour b = comp as Behaviour;
             if (b != null && b.awoken && b.enabled && comp.gameObject.activeInHierarchy) Call(b, "OnDisable");
             if (b != null && b.awoken) Call(b, "OnDestroy");
