@@ -62,7 +62,7 @@ public class Lasers : MonoBehaviour {
 		
 		Debug.DrawRay(transform.position, transform.forward * 100, Color.blue);
 		
-		//Going to create a new line for every time the laser touches a new object - in this case it's our number of reflections
+		//Going to create a new line for every time the laser touches a new object
 		// Vertex 0 is always the emitter, and each hit adds the next vertex, so a miss leaves no
 		// old point behind.
 		m_intAmountOfPoints = 1;
@@ -113,14 +113,11 @@ public class Lasers : MonoBehaviour {
 					// segment.
 					Debug.DrawRay(hit.point, vctInDirection * 100, Color.magenta);
 					
-					//check if we need to add a new row to the line renderer
+					// Pass 1 repeats the first cast, whose hit is already vertex 1, so pass n adds
+					// and writes vertex n.
 					if(indexPosition > 1){
 						lineRenderer.SetVertexCount(m_intAmountOfPoints+=1);
-					}
-					//Creates the next Row in the Line Renderer -- ongoing loop will create new as the ray hits new objects to reflect off
-					if(indexPosition > 1){
-						// Pass 1 repeats the first cast, whose hit is already vertex 1, so pass n
-						// writes vertex n.
+						//Creates the next Row in the Line Renderer -- ongoing loop will create new as the ray hits new objects to reflect off
 						lineRenderer.SetPosition(indexPosition, hit.point);
 					}
 				}
